@@ -1,6 +1,5 @@
 using ERP_app.ViewModels;
 using System.ComponentModel;
-using Android.Widget;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Plugin.Media;

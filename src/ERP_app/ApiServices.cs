@@ -1,7 +1,7 @@
 using Newtonsoft.Json.Linq;
 using System.IO;
 
-namespace ERP_app
+namespace ERP_app.Services
 {
     public class ApiServices
     {

@@ -11,8 +11,8 @@ namespace ERP_app.Helpers
             {
                 if (Connectivity.ConnectionProfiles.Contains(ConnectionProfile.WiFi))
                 {
-                    AppSettings.ApiUrl = "http://192.168.1.2/api/";
-                    AppSettings.RootUrl = "http://192.168.1.2/";
+                    AppSettings.ApiUrl = AppSettings.YerelSunucu + "api/";
+                    AppSettings.RootUrl = AppSettings.YerelSunucu;
 
                     try
                     {
@@ -20,23 +20,23 @@ namespace ERP_app.Helpers
 
                         if (!result.IsSuccessStatusCode)
                         {
-                            AppSettings.ApiUrl = "http://panel.factory-erp.example:22551/api/";
-                            AppSettings.RootUrl = "http://panel.factory-erp.example:22551/";
+                            AppSettings.ApiUrl = AppSettings.GenelSunucu + "api/";
+                            AppSettings.RootUrl = AppSettings.GenelSunucu;
                         }
 
                     }
                     catch
                     {
-                        AppSettings.ApiUrl = "http://panel.factory-erp.example:22551/api/";
-                        AppSettings.RootUrl = "http://panel.factory-erp.example:22551/";
+                        AppSettings.ApiUrl = AppSettings.GenelSunucu + "api/";
+                        AppSettings.RootUrl = AppSettings.GenelSunucu;
                     }
 
                 }
 
                 else
                 {
-                    AppSettings.ApiUrl = "http://panel.factory-erp.example:22551/api/";
-                    AppSettings.RootUrl = "http://panel.factory-erp.example:22551/";
+                    AppSettings.ApiUrl = AppSettings.GenelSunucu + "api/";
+                    AppSettings.RootUrl = AppSettings.GenelSunucu;
                 }
                 return true;
             }

@@ -5,8 +5,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using ERP_app.Services;
 using System.Net.Http.Headers;
-using ERP_app.Helpers.Constants;
-using Xamanimation;
 using ERP_app.ViewModels;
 using Newtonsoft.Json;
 
@@ -29,6 +27,8 @@ namespace ERP_app.Views
 
 			if(vm != null)
             {
+				vm.irsaliyeler.Clear();
+				vm.page = 0;
 				vm.irsaliyeleri_yukle();
 			}
 		}

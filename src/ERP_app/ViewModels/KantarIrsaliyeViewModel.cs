@@ -1,5 +1,4 @@
 using ERP_app.Models;
-using ERP_app.Models.DataAccess;
 using ERP_app.ViewModels;
 using ERP_app.Views;
 using FFImageLoading.Forms;

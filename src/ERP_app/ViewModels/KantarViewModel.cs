@@ -1,5 +1,4 @@
 using ERP_app.Models;
-using ERP_app.Models.DataAccess;
 using ERP_app.ViewModels;
 using ERP_app.Views;
 using FFImageLoading.Forms;
@@ -79,10 +78,10 @@ namespace ERP_app.ViewModels
         {
             if (async_kontrol == 0)
             {
+                async_kontrol++;
                 var internetkontrol = await Helpers.NetworkAccessCheck.check();
                 if (internetkontrol)
                 {
-                    async_kontrol++;
                     string filtre = "";
                     if (listenumarasi_ara_lbl.Text != "")
                     {

@@ -1,7 +1,6 @@
 using ERP_app.Models;
 using ERP_app.ViewModels;
 using FFImageLoading.Forms;
-using Xamanimation;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,5 +1,6 @@
 using ERP_app.Helpers;
 using ERP_app.Models;
+using ERP_app.Services;
 using ERP_app.Views;
 using Newtonsoft.Json;
 using Rg.Plugins.Popup.Services;

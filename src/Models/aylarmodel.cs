@@ -1,0 +1,7 @@
+namespace ERP_app.Models
+{
+    public class aylarmodel
+    {
+        public string ay { get; set; }
+    }
+}

@@ -1,0 +1,47 @@
+// Stand-in for Plugin.Media (not the real package): there is no camera or gallery here, so taking or picking
+// a photo asks the console host for the path of a photo file; an empty answer cancels.
+using System.IO;
+using System.Threading.Tasks;
+using Plugin.Media.Abstractions;
+
+namespace Plugin.Media.Abstractions
+{
+    public class StoreCameraMediaOptions { }
+
+    public class PickMediaOptions { }
+
+    public class MediaFile
+    {
+        public MediaFile(string path) { Path = path; }
+        public string Path { get; }
+        public Stream GetStream() { return File.OpenRead(Path); }
+    }
+
+    public interface IMedia
+    {
+        Task<bool> Initialize();
+        Task<MediaFile> TakePhotoAsync(StoreCameraMediaOptions options);
+        Task<MediaFile> PickPhotoAsync(PickMediaOptions options = null);
+    }
+}
+
+namespace Plugin.Media
+{
+    public static class CrossMedia
+    {
+        public static IMedia Current { get; } = new Ortam();
+
+        sealed class Ortam : IMedia
+        {
+            public Task<bool> Initialize() { return Task.FromResult(true); }
+            public Task<MediaFile> TakePhotoAsync(StoreCameraMediaOptions options) { return Sor("Kameranın çektiği fotoğrafın dosyası"); }
+            public Task<MediaFile> PickPhotoAsync(PickMediaOptions options = null) { return Sor("Galeriden seçilen fotoğrafın dosyası"); }
+
+            static Task<MediaFile> Sor(string soru)
+            {
+                var yol = Xamarin.Forms.KonsolHost.Current.Sor(soru);
+                return Task.FromResult(string.IsNullOrWhiteSpace(yol) ? null : new MediaFile(yol.Trim()));
+            }
+        }
+    }
+}
