@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -38,6 +39,18 @@ namespace ERP_app.Tests
             var m = Regex.Match(Ekran, @"\[(\d+)\] " + Regex.Escape(etiket));
             Assert.True(m.Success, etiket + " ekranda yok:\n" + Ekran);
             return Gir(m.Groups[1].Value + (metin == null ? "" : " " + metin));
+        }
+
+        // The list rows on the screen, spaces folded.
+        public List<string> Satirlar() =>
+            Ekran.Split('\n').Where(s => s.StartsWith("- ")).Select(s => Regex.Replace(s, @"\s+", " ")).ToList();
+
+        // Taps the first numbered element on the line that holds every part.
+        public string DokunSatir(params string[] parcalar)
+        {
+            var satir = Ekran.Split('\n').FirstOrDefault(s => parcalar.All(s.Contains));
+            Assert.True(satir != null, string.Join(", ", parcalar) + " ekranda yok:\n" + Ekran);
+            return Gir(Regex.Match(satir, @"\[(\d+)\]").Groups[1].Value);
         }
 
         public string Giris(string kullanici, string sifre)
