@@ -1,6 +1,5 @@
 // Stand-in for Plugin.Media (not the real package): there is no camera or gallery here, so taking or picking
 // a photo asks the console host for the path of a photo file; an empty answer cancels.
-using System.IO;
 using System.Threading.Tasks;
 using Plugin.Media.Abstractions;
 
@@ -8,20 +7,16 @@ namespace Plugin.Media.Abstractions
 {
     public class StoreCameraMediaOptions { }
 
-    public class PickMediaOptions { }
-
     public class MediaFile
     {
         public MediaFile(string path) { Path = path; }
         public string Path { get; }
-        public Stream GetStream() { return File.OpenRead(Path); }
     }
 
     public interface IMedia
     {
-        Task<bool> Initialize();
         Task<MediaFile> TakePhotoAsync(StoreCameraMediaOptions options);
-        Task<MediaFile> PickPhotoAsync(PickMediaOptions options = null);
+        Task<MediaFile> PickPhotoAsync();
     }
 }
 
@@ -33,9 +28,8 @@ namespace Plugin.Media
 
         sealed class Ortam : IMedia
         {
-            public Task<bool> Initialize() { return Task.FromResult(true); }
             public Task<MediaFile> TakePhotoAsync(StoreCameraMediaOptions options) { return Sor("Kameranın çektiği fotoğrafın dosyası"); }
-            public Task<MediaFile> PickPhotoAsync(PickMediaOptions options = null) { return Sor("Galeriden seçilen fotoğrafın dosyası"); }
+            public Task<MediaFile> PickPhotoAsync() { return Sor("Galeriden seçilen fotoğrafın dosyası"); }
 
             static Task<MediaFile> Sor(string soru)
             {

@@ -8,9 +8,9 @@ using System.Net.NetworkInformation;
 
 namespace Xamarin.Essentials
 {
-    public enum NetworkAccess { Unknown, None, Local, ConstrainedInternet, Internet }
+    public enum NetworkAccess { None, Internet }
 
-    public enum ConnectionProfile { Unknown, Bluetooth, Cellular, Ethernet, WiFi }
+    public enum ConnectionProfile { Unknown, Ethernet, WiFi }
 
     public static class Connectivity
     {

@@ -91,12 +91,10 @@ namespace Xamarin.Forms
         public object FallbackValue { get; set; }
     }
 
-    public enum BindingMode { Default, TwoWay, OneWay, OneWayToSource, OneTime }
+    public enum BindingMode { Default, OneWay, TwoWay }
 
     public sealed class Binding : BindingBase
     {
-        public Binding() { }
-        public Binding(string path) { Path = path; }
         public string Path { get; set; } = ".";
         public object Source { get; set; }
 
@@ -231,7 +229,6 @@ namespace Xamarin.Forms
     {
         public ICommand Command { get { return Al<ICommand>(); } set { Ata(value); } }
         public object CommandParameter { get { return Al<object>(); } set { Ata(value); } }
-        public int NumberOfTapsRequired { get; set; } = 1;
     }
 
     // Adds to its owner's children as they are added.
@@ -336,7 +333,6 @@ namespace Xamarin.Forms
     {
         [IkiYonlu]
         public DateTime Date { get { return Al(DateTime.Today); } set { Ata(value); } }
-        public string Format { get; set; } = "d";
     }
 
     public class Picker : View
@@ -465,11 +461,8 @@ namespace Xamarin.Forms
 
     public interface INavigation
     {
-        IReadOnlyList<Page> ModalStack { get; }
         Task PushModalAsync(Page page);
-        Task PushModalAsync(Page page, bool animated);
         Task<Page> PopModalAsync();
-        Task<Page> PopModalAsync(bool animated);
     }
 
     // One modal stack for the whole app, as on the phone.
@@ -479,17 +472,15 @@ namespace Xamarin.Forms
         readonly List<Page> yigin = new List<Page>();
 
         public IReadOnlyList<Page> ModalStack { get { return yigin; } }
-        public Task PushModalAsync(Page page) { return PushModalAsync(page, true); }
-        public Task<Page> PopModalAsync() { return PopModalAsync(true); }
 
-        public Task PushModalAsync(Page page, bool animated)
+        public Task PushModalAsync(Page page)
         {
             yigin.Add(page);
             page.Gorundu();
             return Task.CompletedTask;
         }
 
-        public Task<Page> PopModalAsync(bool animated)
+        public Task<Page> PopModalAsync()
         {
             if (yigin.Count == 0) return Task.FromResult<Page>(null);
             var sayfa = yigin[yigin.Count - 1];
