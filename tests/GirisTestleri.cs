@@ -1,3 +1,5 @@
+using System.IO;
+using Xamarin.Essentials;
 using Xunit;
 
 namespace ERP_app.Tests
@@ -12,13 +14,20 @@ namespace ERP_app.Tests
                 Assert.Contains("{Ahmet | Mehmet | Ayse | PersonelGenel}", o.Ekran);
                 Assert.Contains("Kullanıcı Seç:  {", o.Ekran);
 
+                Preferences.Set("ralvenor.13_sifre", "1111"); // left in plain text by an older build
                 o.Giris("Mehmet", "5678");
+                Assert.DoesNotContain("ralvenor.13_sifre", File.ReadAllText(Preferences.DosyaYolu));
                 o.Yeniden();
 
                 Assert.Contains("Kullanıcı Seç: Mehmet {", o.Ekran);
                 Assert.Contains(": \"****\"", o.Ekran);
                 o.Dokun("(Giriş)");
                 Assert.Contains("==== MenuView", o.Ekran);
+
+                o.SunucuyuDurdur();
+                o.Yeniden();
+                o.BaglantiHatasiGosterildi();
+                Assert.Contains("(Giriş)", o.Ekran);
             }
         }
 
@@ -38,6 +47,12 @@ namespace ERP_app.Tests
                 Assert.Contains("==== MenuView", o.Ekran);
                 Assert.Equal("Yetkili", App.kullanici.Kantar);
                 Assert.Equal(2, o.Host.Uyarilar.Count);
+
+                o.Yeniden();
+                o.SunucuyuDurdur();
+                o.Dokun("(Giriş)");
+                o.BaglantiHatasiGosterildi();
+                Assert.Contains("(Giriş)", o.Ekran);
             }
         }
 
@@ -52,6 +67,12 @@ namespace ERP_app.Tests
                 o.Giris("PersonelGenel", "4321");
                 Assert.Contains("==== PersonelView", o.Ekran);
                 Assert.Single(o.Host.Uyarilar);
+                Assert.DoesNotContain("4321", File.ReadAllText(Preferences.DosyaYolu));
+
+                o.Yeniden();
+                o.SunucuyuDurdur();
+                o.Dokun("(Giriş)");
+                o.BaglantiHatasiGosterildi();
             }
         }
     }

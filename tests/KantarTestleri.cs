@@ -64,6 +64,18 @@ namespace ERP_app.Tests
                 o.DokunSatir("20.01.2026", "06 TRK 406");
                 Assert.Contains("Ağırlık (kg.): \"15000\"", o.Ekran);
                 Assert.Contains("İrsaliye No: \"0424\"", o.Ekran);
+
+                o.Dokun("(Geri)");
+                o.SunucuyuDurdur();
+                o.DokunSatir("20.01.2026", "06 TRK 406");
+                o.BaglantiHatasiGosterildi();
+                o.Dokun("Ağırlık (kg.)", "15000");
+                o.Dokun("İrsaliye No", "0424");
+                o.Dokun("(KAYDET)");
+                o.BaglantiHatasiGosterildi();
+                Assert.Contains("(KAYDET)", o.Ekran);
+                o.Dokun("(Geri)");
+                o.BaglantiHatasiGosterildi();
             }
         }
     }

@@ -31,6 +31,11 @@ namespace ERP_app.Tests
                 Assert.Matches(@"\n- 1 .*\n- 2 .*\n- 3 .*\n- 4 .*\n- 5 .*\n- 10 ", ekran);
                 Assert.Contains("L20260101  (  Anadolu Enerji A.Ş.  )", ekran);
                 Assert.Contains("L20260103  (  Karadeniz Aydınlatma ve E...  )", ekran);
+
+                o.Dokun("(Geri)");
+                o.SunucuyuDurdur();
+                o.Dokun("(Imalat Sırası)");
+                o.BaglantiHatasiGosterildi();
             }
         }
 

@@ -53,6 +53,16 @@ namespace ERP_app.Tests
             return Gir(Regex.Match(satir, @"\[(\d+)\]").Groups[1].Value);
         }
 
+        // The server goes away: the connection is refused from now on.
+        public void SunucuyuDurdur() => sunucu.StopAsync().GetAwaiter().GetResult();
+
+        // The last alert tells of the refused connection, and no exception escaped the app.
+        public void BaglantiHatasiGosterildi()
+        {
+            Assert.StartsWith("Hata: System.Net.Http.HttpRequestException", Host.Uyarilar.Last());
+            Assert.DoesNotContain(Host.Uyarilar, u => u.StartsWith("İstisna"));
+        }
+
         public string Giris(string kullanici, string sifre)
         {
             Dokun("Kullanıcı Seç", kullanici);
@@ -64,6 +74,7 @@ namespace ERP_app.Tests
         {
             sunucu.StopAsync().GetAwaiter().GetResult();
             File.Delete(Preferences.DosyaYolu);
+            File.Delete(SecureStorage.DosyaYolu);
         }
     }
 }

@@ -1,10 +1,12 @@
 // Stand-in for Xamarin.Essentials (not the real package): the network state read from this machine's
-// interfaces, and Preferences kept in a file so that they last from one start to the next.
+// interfaces, and Preferences and SecureStorage kept in files so that they last from one start to the next.
+// SecureStorage stands in for the phone's keystore: its file, beside the preferences, is not encrypted.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net.NetworkInformation;
+using System.Threading.Tasks;
 
 namespace Xamarin.Essentials
 {
@@ -38,23 +40,44 @@ namespace Xamarin.Essentials
         public static string DosyaYolu = Environment.GetEnvironmentVariable("ERP_APP_PREFERENCES")
             ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".erp_app_preferences");
 
-        static Dictionary<string, string> Oku()
+        internal static Dictionary<string, string> Oku(string dosya)
         {
-            return File.Exists(DosyaYolu)
-                ? File.ReadAllLines(DosyaYolu).Select(s => s.Split(new[] { '\t' }, 2)).Where(p => p.Length == 2).ToDictionary(p => p[0], p => p[1])
+            return File.Exists(dosya)
+                ? File.ReadAllLines(dosya).Select(s => s.Split(new[] { '\t' }, 2)).Where(p => p.Length == 2).ToDictionary(p => p[0], p => p[1])
                 : new Dictionary<string, string>();
         }
 
         public static string Get(string key, string defaultValue)
         {
-            return Oku().TryGetValue(key, out var deger) ? deger : defaultValue;
+            return Oku(DosyaYolu).TryGetValue(key, out var deger) ? deger : defaultValue;
         }
 
-        public static void Set(string key, string value)
+        public static void Set(string key, string value) { Yaz(DosyaYolu, key, value); }
+
+        public static void Remove(string key) { Yaz(DosyaYolu, key, null); }
+
+        // Sets the key, or removes it when the value is null.
+        internal static void Yaz(string dosya, string key, string value)
         {
-            var hepsi = Oku();
-            hepsi[key] = value ?? "";
-            File.WriteAllLines(DosyaYolu, hepsi.Select(p => p.Key + "\t" + p.Value));
+            var hepsi = Oku(dosya);
+            if (value == null) hepsi.Remove(key); else hepsi[key] = value;
+            File.WriteAllLines(dosya, hepsi.Select(p => p.Key + "\t" + p.Value));
+        }
+    }
+
+    public static class SecureStorage
+    {
+        public static string DosyaYolu { get { return Preferences.DosyaYolu + ".guvenli"; } }
+
+        public static Task<string> GetAsync(string key)
+        {
+            return Task.FromResult(Preferences.Oku(DosyaYolu).TryGetValue(key, out var deger) ? deger : null);
+        }
+
+        public static Task SetAsync(string key, string value)
+        {
+            Preferences.Yaz(DosyaYolu, key, value);
+            return Task.CompletedTask;
         }
     }
 }

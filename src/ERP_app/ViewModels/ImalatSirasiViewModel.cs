@@ -53,11 +53,11 @@ namespace ERP_app.ViewModels
                 {
                     async_kontrol++;
                     HttpClient client = new HttpClient();
-                    var message = await client.GetAsync(AppSettings.ApiUrl + "imalatsirasi/getir");
-                    var content = await message.Content.ReadAsStringAsync();
-                    var ilk = new imalatsirasimodelrootobject();
                     try
                     {
+                        var message = await client.GetAsync(AppSettings.ApiUrl + "imalatsirasi/getir");
+                        var content = await message.Content.ReadAsStringAsync();
+                        var ilk = new imalatsirasimodelrootobject();
                         if (content != "" && Services.ApiServices.isValidJSON(content))
                         {
                             ilk = Newtonsoft.Json.JsonConvert.DeserializeObject<imalatsirasimodelrootobject>(content);

@@ -79,11 +79,11 @@ namespace ERP_app.ViewModels
             if (internetkontrol)
             {
                 HttpClient client = new HttpClient();
-                var message = await client.GetAsync(AppSettings.ApiUrl + "irsaliyeler/irsaliye_getir?irsaliye_id=" + irsaliyeid_lbl.Text);
-                var content = await message.Content.ReadAsStringAsync();
-                var ilk = new irsaliyemodelrootobject();
                 try
                 {
+                    var message = await client.GetAsync(AppSettings.ApiUrl + "irsaliyeler/irsaliye_getir?irsaliye_id=" + irsaliyeid_lbl.Text);
+                    var content = await message.Content.ReadAsStringAsync();
+                    var ilk = new irsaliyemodelrootobject();
                     if (content != "" && Services.ApiServices.isValidJSON(content))
                     {
                         ilk = Newtonsoft.Json.JsonConvert.DeserializeObject<irsaliyemodelrootobject>(content);
@@ -120,7 +120,7 @@ namespace ERP_app.ViewModels
 
         async void kaydet_func()
         {
-            if(Convert.ToString(agirlik_entry.Text)!="0" && Convert.ToString(irsaliyeno_entry.Text) != "")
+            if(!string.IsNullOrEmpty(agirlik_entry.Text) && agirlik_entry.Text != "0" && !string.IsNullOrEmpty(irsaliyeno_entry.Text))
             {
                 kaydet_btn.IsVisible = false;
                 kaydet_loading.IsVisible = true;
@@ -136,18 +136,22 @@ namespace ERP_app.ViewModels
                    });
 
                     HttpClient client = new HttpClient();
-                    var httpcontent = new StringContent(json_for_httpclient, Encoding.UTF8, "application/json");
-                    var response = await client.PutAsync(AppSettings.ApiUrl + "irsaliyeler/guncelle", httpcontent);
-                    var content = await response.Content.ReadAsStringAsync();
-                    var ilk = new irsaliyemodelrootobject();
                     try
                     {
+                        var httpcontent = new StringContent(json_for_httpclient, Encoding.UTF8, "application/json");
+                        var response = await client.PutAsync(AppSettings.ApiUrl + "irsaliyeler/guncelle", httpcontent);
+                        var content = await response.Content.ReadAsStringAsync();
+                        var ilk = new irsaliyemodelrootobject();
                         if (content != "" && Services.ApiServices.isValidJSON(content))
                         {
                             ilk = Newtonsoft.Json.JsonConvert.DeserializeObject<irsaliyemodelrootobject>(content);
                             if (ilk.status == true)
                             {
                                 await App.Current.MainPage.DisplayAlert("Başarılı", "İrsaliye Bilgileri Başarılı Şekilde Güncellenmiştir.", "Tamam");
+                            }
+                            else
+                            {
+                                await App.Current.MainPage.DisplayAlert("Hata", "Bir Hata Oluştu. Tekrar Deneyiniz", "Tamam");
                             }
                         }
                         else

@@ -85,29 +85,29 @@ namespace ERP_app.ViewModels
                     string filtre = "";
                     if (listenumarasi_ara_lbl.Text != "")
                     {
-                        filtre = filtre + "&listenumarasi=" + listenumarasi_ara_lbl.Text;
+                        filtre = filtre + "&listenumarasi=" + Uri.EscapeDataString(listenumarasi_ara_lbl.Text);
                     }
                     if (onplaka_ara_lbl.Text != "")
                     {
-                        filtre = filtre + "&on_plaka=" + onplaka_ara_lbl.Text;
+                        filtre = filtre + "&on_plaka=" + Uri.EscapeDataString(onplaka_ara_lbl.Text);
                     }
                     if (yuklenici_ara_lbl.Text != "")
                     {
-                        filtre = filtre + "&yuklenici=" + yuklenici_ara_lbl.Text;
+                        filtre = filtre + "&yuklenici=" + Uri.EscapeDataString(yuklenici_ara_lbl.Text);
                     }
                     if (gidecegiililce_ara_lbl.Text != "")
                     {
-                        filtre = filtre + "&gidecegi_il_ilce=" + gidecegiililce_ara_lbl.Text;
+                        filtre = filtre + "&gidecegi_il_ilce=" + Uri.EscapeDataString(gidecegiililce_ara_lbl.Text);
                     }
 
 
 
                     HttpClient client = new HttpClient();
-                    var message = await client.GetAsync(AppSettings.ApiUrl + "irsaliyeler/tum_irsaliyeler?page=" + page.ToString() + filtre);
-                    var content = await message.Content.ReadAsStringAsync();
-                    var ilk = new irsaliyemodelrootobject();
                     try
                     {
+                        var message = await client.GetAsync(AppSettings.ApiUrl + "irsaliyeler/tum_irsaliyeler?page=" + page.ToString() + filtre);
+                        var content = await message.Content.ReadAsStringAsync();
+                        var ilk = new irsaliyemodelrootobject();
                         
                         if (content != "" && Services.ApiServices.isValidJSON(content))
                         {
@@ -143,7 +143,7 @@ namespace ERP_app.ViewModels
 
         void Handle_ItemAppearing(object sender, ItemVisibilityEventArgs e)
         {
-            if (e.ItemIndex == irsaliyeler.Count - 1)
+            if (e.ItemIndex == irsaliyeler.Count - 1 && async_kontrol == 0)
             {
                 page = page + 1;
                 irsaliyeleri_yukle();

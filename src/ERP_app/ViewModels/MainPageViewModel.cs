@@ -41,12 +41,12 @@ namespace ERP_app.ViewModels
             var internetkontrol = await Helpers.NetworkAccessCheck.check();
             if (internetkontrol)
             {
-                HttpClient client = new HttpClient();
-                var message = await client.GetAsync(AppSettings.ApiUrl + "kullanici/tum_kullanicilar");
-                var content = await message.Content.ReadAsStringAsync();
-                var ilk = new kullanicilarmodelrootobject();
                 try
                 {
+                    HttpClient client = new HttpClient();
+                    var message = await client.GetAsync(AppSettings.ApiUrl + "kullanici/tum_kullanicilar");
+                    var content = await message.Content.ReadAsStringAsync();
+                    var ilk = new kullanicilarmodelrootobject();
                     
                     if (content != "" && Services.ApiServices.isValidJSON(content))
                     {
@@ -62,9 +62,9 @@ namespace ERP_app.ViewModels
                             }
 
                             string before_kullanici = Preferences.Get("ralvenor.13_kullanici", "");
-                            string before_sifre = Preferences.Get("ralvenor.13_sifre", "");
+                            string before_sifre = await SecureStorage.GetAsync("ralvenor.13_sifre") ?? "";
                             string before_kullanici_personel = Preferences.Get("ralvenor.13_kullanici_personel", "");
-                            string before_sifre_personel = Preferences.Get("ralvenor.13_sifre_personel", "");
+                            string before_sifre_personel = await SecureStorage.GetAsync("ralvenor.13_sifre_personel") ?? "";
                             if (before_kullanici_personel != "" && before_kullanici_personel == "PersonelGenel")
                             {
                                 kullanici_picker.SelectedItem = before_kullanici_personel;
@@ -124,12 +124,12 @@ namespace ERP_app.ViewModels
 
                     if(Convert.ToString(kullanici_picker.SelectedItem) != "PersonelGenel")
                     {
-                        var content = new StringContent(json, Encoding.UTF8, "application/json");
-                        var message = await client.PostAsync(AppSettings.ApiUrl + "kullanici/login", content);
-                        var contentread = await message.Content.ReadAsStringAsync();
-                        var ilk = new kullanicilarmodelrootobject();
                         try
                         {
+                            var content = new StringContent(json, Encoding.UTF8, "application/json");
+                            var message = await client.PostAsync(AppSettings.ApiUrl + "kullanici/login", content);
+                            var contentread = await message.Content.ReadAsStringAsync();
+                            var ilk = new kullanicilarmodelrootobject();
                             if (contentread != "" && Services.ApiServices.isValidJSON(contentread))
                             {
                                 ilk = JsonConvert.DeserializeObject<kullanicilarmodelrootobject>(contentread);
@@ -138,7 +138,8 @@ namespace ERP_app.ViewModels
                                     App.kullanici = ilk.content[0];
                                     App.Current.MainPage = new MenuView();
                                     Preferences.Set("ralvenor.13_kullanici", App.kullanici.Kullanici);
-                                    Preferences.Set("ralvenor.13_sifre", App.kullanici.AppSifre);
+                                    await SecureStorage.SetAsync("ralvenor.13_sifre", App.kullanici.AppSifre);
+                                    Preferences.Remove("ralvenor.13_sifre");
                                 }
                                 else
                                 {
@@ -156,18 +157,19 @@ namespace ERP_app.ViewModels
                         }
                     } else if (Convert.ToString(kullanici_picker.SelectedItem) == "PersonelGenel")
                     {
-                        var message = await client.GetAsync(AppSettings.ApiUrl + "personel_bilgileri/"+sifre_entry.Text);
-                        var content = await message.Content.ReadAsStringAsync();
-                        var ilk = new personelmodelrootobject();
                         try
                         {
+                            var message = await client.GetAsync(AppSettings.ApiUrl + "personel_bilgileri/"+sifre_entry.Text);
+                            var content = await message.Content.ReadAsStringAsync();
+                            var ilk = new personelmodelrootobject();
                             if (content != "" && Services.ApiServices.isValidJSON(content))
                             {
                                 ilk = JsonConvert.DeserializeObject<personelmodelrootobject>(content);
                                 if (ilk.status == true)
                                 {
                                     Preferences.Set("ralvenor.13_kullanici_personel", Convert.ToString(kullanici_picker.SelectedItem));
-                                    Preferences.Set("ralvenor.13_sifre_personel", sifre_entry.Text);
+                                    await SecureStorage.SetAsync("ralvenor.13_sifre_personel", sifre_entry.Text);
+                                    Preferences.Remove("ralvenor.13_sifre_personel");
                                     App.Current.MainPage = new PersonelView();
                                 }
                                 else
@@ -201,11 +203,11 @@ namespace ERP_app.ViewModels
 
         }
 
-        private void selected_index_changed(object obj, EventArgs e)
+        private async void selected_index_changed(object obj, EventArgs e)
         {
             string secilen = Convert.ToString(kullanici_picker.SelectedItem);
-            string before_sifre = Preferences.Get("ralvenor.13_sifre", "");
-            string before_sifre_personel = Preferences.Get("ralvenor.13_sifre_personel", "");
+            string before_sifre = await SecureStorage.GetAsync("ralvenor.13_sifre") ?? "";
+            string before_sifre_personel = await SecureStorage.GetAsync("ralvenor.13_sifre_personel") ?? "";
             if (before_sifre != "" && secilen != "PersonelGenel")
             {
                 sifre_entry.Text = before_sifre;

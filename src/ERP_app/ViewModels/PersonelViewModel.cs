@@ -104,11 +104,11 @@ namespace ERP_app.ViewModels
             if (internetkontrol)
             {
                 HttpClient client = new HttpClient();
-                var message = await client.GetAsync(AppSettings.ApiUrl + "personel_bilgileri/" + Preferences.Get("ralvenor.13_sifre_personel", ""));
-                var content = await message.Content.ReadAsStringAsync();
-                var ilk = new personelmodelrootobject();
                 try
                 {
+                    var message = await client.GetAsync(AppSettings.ApiUrl + "personel_bilgileri/" + await SecureStorage.GetAsync("ralvenor.13_sifre_personel"));
+                    var content = await message.Content.ReadAsStringAsync();
+                    var ilk = new personelmodelrootobject();
                     if (content != "" && Services.ApiServices.isValidJSON(content))
                     {
                         ilk = JsonConvert.DeserializeObject<personelmodelrootobject>(content);
@@ -147,11 +147,11 @@ namespace ERP_app.ViewModels
             if (internetkontrol)
             {
                 HttpClient client = new HttpClient();
-                var message = await client.GetAsync(AppSettings.ApiUrl + "personel_bilgileri/giris_cikis_arsiv/" + tc_kimlik_no);
-                var content = await message.Content.ReadAsStringAsync();
-                var ilk = new personelgiriscikisarsivmodelrootobject();
                 try
                 {
+                    var message = await client.GetAsync(AppSettings.ApiUrl + "personel_bilgileri/giris_cikis_arsiv/" + tc_kimlik_no);
+                    var content = await message.Content.ReadAsStringAsync();
+                    var ilk = new personelgiriscikisarsivmodelrootobject();
                     if (content != "" && Services.ApiServices.isValidJSON(content))
                     {
                         ilk = JsonConvert.DeserializeObject<personelgiriscikisarsivmodelrootobject>(content);
