@@ -33,6 +33,11 @@ namespace ERP_app.Tests
                 Assert.Equal("Hata: Bu Direk ve Poz Numarasına Ait Kayıt Bulunamadı.", o.Host.Uyarilar[1]);
                 Assert.DoesNotContain("Konsol", o.Ekran);
                 Assert.Empty(o.Satirlar());
+
+                o.SunucuyuDurdur();
+                o.Dokun("(Ara)");
+                o.BaglantiHatasiGosterildi();
+                Assert.Contains("(Ara)", o.Ekran);
             }
         }
     }

@@ -41,6 +41,16 @@ namespace ERP_app.Tests
                 Assert.Contains("[13] Yazınız: \"1 paket açık\"", o.Ekran);
                 Assert.Equal("- [2] Liste: \"L5\" [3] Adet: \"1\"", o.Satirlar()[0]);
                 Assert.Equal("- [14] Liste: \"L6\" [15] Adet: \"4\"", o.Satirlar()[5]);
+
+                o.SunucuyuDurdur();
+                o.Dokun("(Kaydet)");
+                o.BaglantiHatasiGosterildi();
+                o.Gir("tab 1");
+                o.Dokun("(Kaydet)");
+                o.BaglantiHatasiGosterildi();
+                o.Gir("back");
+                o.Dokun("(Saha Raporu)");
+                o.BaglantiHatasiGosterildi();
             }
         }
     }

@@ -33,6 +33,13 @@ namespace ERP_app.Tests
                 Assert.Equal(2, o.Satirlar().Count(s => !s.Contains("Direk: \"\"")));
                 Assert.Contains("(resim: " + AppSettings.RootUrl + "uploads/irsaliye_3_1.jpg)", o.Ekran);
                 Assert.Contains("(resim: " + AppSettings.RootUrl + "uploads/irsaliye_3_2.png)", o.Ekran);
+
+                o.Dokun("(Geri)");
+                o.SunucuyuDurdur();
+                o.DokunSatir("06.01.2026", "34 ABC 123");
+                o.BaglantiHatasiGosterildi();
+                o.Dokun("(Geri)");
+                o.BaglantiHatasiGosterildi();
             }
         }
 
@@ -95,6 +102,14 @@ namespace ERP_app.Tests
                 o.DokunSatir("06.01.2026", "34 ABC 123");
                 Assert.Contains("Adet: \"11\"", o.Satirlar()[0]);
                 Assert.Equal(2, o.Satirlar().Count(s => !s.Contains("Direk: \"\"")));
+
+                o.SunucuyuDurdur();
+                o.Dokun("(KAYDET)");
+                o.BaglantiHatasiGosterildi();
+                Assert.Contains("(KAYDET)", o.Ekran);
+                o.Dokun("Liste Numarası Seç", "L20260102");
+                o.BaglantiHatasiGosterildi();
+                Assert.DoesNotContain("loading", o.Ekran);
             }
         }
 

@@ -67,11 +67,11 @@ namespace ERP_app.ViewModels
                 if (internetkontrol)
                 {
                     HttpClient client = new HttpClient();
-                    var message = await client.GetAsync(AppSettings.ApiUrl + "poz/poz_getir?direk=" + direk_entry.Text + "&pozno=" + poz_entry.Text);
-                    var content = await message.Content.ReadAsStringAsync();
-                    var ilk = new pozmodelrootobject();
                     try
                     {
+                        var message = await client.GetAsync(AppSettings.ApiUrl + "poz/poz_getir?direk=" + Uri.EscapeDataString(direk_entry.Text) + "&pozno=" + Uri.EscapeDataString(poz_entry.Text));
+                        var content = await message.Content.ReadAsStringAsync();
+                        var ilk = new pozmodelrootobject();
                         if (content != "" && Services.ApiServices.isValidJSON(content))
                         {
                             ilk = JsonConvert.DeserializeObject<pozmodelrootobject>(content);

@@ -158,11 +158,11 @@ namespace ERP_app.ViewModels
             if (internetkontrol)
             {
                 HttpClient client = new HttpClient();
-                var message = await client.GetAsync(AppSettings.ApiUrl + "irsaliyeler/irsaliye_getir?irsaliye_id=" + irsaliyeid_lbl.Text);
-                var content = await message.Content.ReadAsStringAsync();
-                var ilk = new irsaliyemodelrootobject();
                 try
                 {
+                    var message = await client.GetAsync(AppSettings.ApiUrl + "irsaliyeler/irsaliye_getir?irsaliye_id=" + irsaliyeid_lbl.Text);
+                    var content = await message.Content.ReadAsStringAsync();
+                    var ilk = new irsaliyemodelrootobject();
                     if (content != "" && Services.ApiServices.isValidJSON(content))
                     {
                         ilk = JsonConvert.DeserializeObject<irsaliyemodelrootobject>(content);
@@ -209,11 +209,11 @@ namespace ERP_app.ViewModels
             if (internetkontrol)
             {
                 HttpClient client = new HttpClient();
-                var message = await client.GetAsync(AppSettings.ApiUrl + "irsaliyeler/fotograflar?irsaliye_id=" + irsaliyeid_lbl.Text);
-                var content = await message.Content.ReadAsStringAsync();
-                var ilk = new sevkiyatfotograflarmodelrootobject();
                 try
                 {
+                    var message = await client.GetAsync(AppSettings.ApiUrl + "irsaliyeler/fotograflar?irsaliye_id=" + irsaliyeid_lbl.Text);
+                    var content = await message.Content.ReadAsStringAsync();
+                    var ilk = new sevkiyatfotograflarmodelrootobject();
                     if (content != "" && Services.ApiServices.isValidJSON(content))
                     {
                         ilk = JsonConvert.DeserializeObject<sevkiyatfotograflarmodelrootobject>(content);
@@ -252,11 +252,11 @@ namespace ERP_app.ViewModels
                 if (internetkontrol)
                 {
                     HttpClient client = new HttpClient();
-                    var message = await client.GetAsync(AppSettings.ApiUrl + "siparisler/siparis_getir?listenumarasi=" + listenumarasi_entry.Text);
-                    var content = await message.Content.ReadAsStringAsync();
-                    var ilk = new siparislermodelrootobject();
                     try
                     {
+                        var message = await client.GetAsync(AppSettings.ApiUrl + "siparisler/siparis_getir?listenumarasi=" + Uri.EscapeDataString(listenumarasi_entry.Text));
+                        var content = await message.Content.ReadAsStringAsync();
+                        var ilk = new siparislermodelrootobject();
                         if (content != "" && Services.ApiServices.isValidJSON(content))
                         {
                             ilk = JsonConvert.DeserializeObject<siparislermodelrootobject>(content);
@@ -322,12 +322,12 @@ namespace ERP_app.ViewModels
                     });
 
                     HttpClient client = new HttpClient();
-                    var httpcontent = new StringContent(json_for_httpclient, Encoding.UTF8, "application/json");
-                    var response = await client.PostAsync(AppSettings.ApiUrl + "irsaliyeler/kaydet", httpcontent);
-                    var content = await response.Content.ReadAsStringAsync();
-                    var ilk = new irsaliyemodelrootobject();
                     try
                     {
+                        var httpcontent = new StringContent(json_for_httpclient, Encoding.UTF8, "application/json");
+                        var response = await client.PostAsync(AppSettings.ApiUrl + "irsaliyeler/kaydet", httpcontent);
+                        var content = await response.Content.ReadAsStringAsync();
+                        var ilk = new irsaliyemodelrootobject();
                         if (content != "" && Services.ApiServices.isValidJSON(content))
                         {
                             ilk = JsonConvert.DeserializeObject<irsaliyemodelrootobject>(content);

@@ -68,11 +68,11 @@ namespace ERP_app.ViewModels
                 if (internetkontrol)
                 {
                     HttpClient client = new HttpClient();
-                    var message = await client.GetAsync(AppSettings.ApiUrl + "irsaliyeler/tum_irsaliyeler?page=" + page.ToString());
-                    var content = await message.Content.ReadAsStringAsync();
-                    var ilk = new irsaliyemodelrootobject();
                     try
                     {
+                        var message = await client.GetAsync(AppSettings.ApiUrl + "irsaliyeler/tum_irsaliyeler?page=" + page.ToString());
+                        var content = await message.Content.ReadAsStringAsync();
+                        var ilk = new irsaliyemodelrootobject();
                         if (content != "" && Services.ApiServices.isValidJSON(content))
                         {
                             ilk = JsonConvert.DeserializeObject<irsaliyemodelrootobject>(content);
@@ -105,7 +105,7 @@ namespace ERP_app.ViewModels
 
         void Handle_ItemAppearing(object sender, ItemVisibilityEventArgs e)
         {
-            if (e.ItemIndex == irsaliyeler.Count - 1)
+            if (e.ItemIndex == irsaliyeler.Count - 1 && async_kontrol == 0)
             {
                 page = page + 1;
                 irsaliyeleri_yukle();

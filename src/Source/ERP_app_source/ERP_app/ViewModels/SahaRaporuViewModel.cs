@@ -117,10 +117,10 @@ namespace ERP_app.ViewModels
                     async_kontrol++;
 
                     var client = new HttpClient();
-                    listeleme = await (await client.GetAsync(AppSettings.ApiUrl + "saharaporu/yol_getir/" + DateTime.Now.ToString("MM.dd.yyyy"))).Content.ReadAsStringAsync();
-                    saharaporumodelrootobject jsonlist = new saharaporumodelrootobject();
                     try
                     {
+                        listeleme = await (await client.GetAsync(AppSettings.ApiUrl + "saharaporu/yol_getir/" + DateTime.Now.ToString("MM.dd.yyyy"))).Content.ReadAsStringAsync();
+                        saharaporumodelrootobject jsonlist = new saharaporumodelrootobject();
                         if (listeleme != "" && ApiServices.isValidJSON(listeleme) == true)
                         {
                             jsonlist = JsonConvert.DeserializeObject<saharaporumodelrootobject>(listeleme);
@@ -185,10 +185,10 @@ namespace ERP_app.ViewModels
                 var client = JsonConvert.SerializeObject(new { yolsol = yolsol, yolsag = yolsag, gun = DateTime.Now.ToString("MM.dd.yyyy") });
                 var client2 = new HttpClient();
                 var content = new StringContent(client, Encoding.UTF8, "application/json");
-                string listeleme = await (await client2.PostAsync(AppSettings.ApiUrl + "saharaporu/yolkaydet", content)).Content.ReadAsStringAsync();
                 try
                 {
-                    if (listeleme != "" && ApiServices.isValidJSON(listeleme) == true)
+                    string listeleme = await (await client2.PostAsync(AppSettings.ApiUrl + "saharaporu/yolkaydet", content)).Content.ReadAsStringAsync();
+                    if (listeleme != "" && ApiServices.isValidJSON(listeleme) == true && JsonConvert.DeserializeObject<saharaporumodelrootobject>(listeleme).status == true)
                     {
                         await Application.Current.MainPage.DisplayAlert("Başarılı", "Yol Kayıt Edilmiştir", "Tamam");
                     }
@@ -215,10 +215,10 @@ namespace ERP_app.ViewModels
                 var client = JsonConvert.SerializeObject(new { tarlayukari = tarlayukari, tarlaasagi = tarlaasagi, asagi_acilmis = asagi_acilmis_entry.Text, yukari_acilmis = yukari_acilmis_entry.Text, gun = DateTime.Now.ToString("MM.dd.yyyy") });
                 var client2 = new HttpClient();
                 var content = new StringContent(client, Encoding.UTF8, "application/json");
-                string listeleme = await (await client2.PostAsync(AppSettings.ApiUrl + "saharaporu/tarlakaydet", content)).Content.ReadAsStringAsync();
                 try
                 {
-                    if (listeleme != "" && ApiServices.isValidJSON(listeleme) == true)
+                    string listeleme = await (await client2.PostAsync(AppSettings.ApiUrl + "saharaporu/tarlakaydet", content)).Content.ReadAsStringAsync();
+                    if (listeleme != "" && ApiServices.isValidJSON(listeleme) == true && JsonConvert.DeserializeObject<saharaporumodelrootobject>(listeleme).status == true)
                     {
                         await Application.Current.MainPage.DisplayAlert("Başarılı", "Tarla Kayıt Edilmiştir", "Tamam");
                     }
