@@ -72,7 +72,7 @@ namespace ERP_app.Tests
 
         public void Dispose()
         {
-            sunucu.StopAsync().GetAwaiter().GetResult();
+            SunucuyuDurdur();
             File.Delete(Preferences.DosyaYolu);
             File.Delete(SecureStorage.DosyaYolu);
         }

@@ -41,9 +41,9 @@ namespace ERP_app.ViewModels
             var internetkontrol = await Helpers.NetworkAccessCheck.check();
             if (internetkontrol)
             {
+                HttpClient client = new HttpClient();
                 try
                 {
-                    HttpClient client = new HttpClient();
                     var message = await client.GetAsync(AppSettings.ApiUrl + "kullanici/tum_kullanicilar");
                     var content = await message.Content.ReadAsStringAsync();
                     var ilk = new kullanicilarmodelrootobject();
