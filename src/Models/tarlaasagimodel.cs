@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace ERP_app.Models
 {
-    public class tarlaasagiimodelrootobject
+    public class tarlaasagimodelrootobject
     {
         public bool status { get; set; }
         public List<tarlaasagimodel> content { get; set; }

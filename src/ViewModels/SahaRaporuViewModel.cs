@@ -85,21 +85,21 @@ namespace ERP_app.ViewModels
 
             for (int i = 0; i < 40; i++)
             {
-                yolsolmodel jsonlist = new yolsolmodel();
-                jsonlist.sira = i.ToString();
-                yolsagmodel jsonlist2 = new yolsagmodel();
-                jsonlist2.sira = i.ToString();
-                yolsol.Add(jsonlist);
-                yolsag.Add(jsonlist2);
+                yolsolmodel sol = new yolsolmodel();
+                sol.sira = i.ToString();
+                yolsagmodel sag = new yolsagmodel();
+                sag.sira = i.ToString();
+                yolsol.Add(sol);
+                yolsag.Add(sag);
             }
             for (int i = 0; i < 5; i++)
             {
-                tarlayukarimodel jsonlist = new tarlayukarimodel();
-                jsonlist.sira = i.ToString();
-                tarlayukari.Add(jsonlist);
-                tarlaasagimodel jsonlist2 = new tarlaasagimodel();
-                jsonlist2.sira = i.ToString();
-                tarlaasagi.Add(jsonlist2);
+                tarlayukarimodel yukari = new tarlayukarimodel();
+                yukari.sira = i.ToString();
+                tarlayukari.Add(yukari);
+                tarlaasagimodel asagi = new tarlaasagimodel();
+                asagi.sira = i.ToString();
+                tarlaasagi.Add(asagi);
             }
             //açıklama
             yukari_acilmis_entry = (Entry)view.FindByName("yukari_acilmis_entry");
@@ -182,12 +182,12 @@ namespace ERP_app.ViewModels
             bool durum_internet = await NetworkAccessCheck.check();
             if (durum_internet)
             {
-                var client = JsonConvert.SerializeObject(new { yolsol = yolsol, yolsag = yolsag, gun = DateTime.Now.ToString("MM.dd.yyyy") });
-                var client2 = new HttpClient();
-                var content = new StringContent(client, Encoding.UTF8, "application/json");
+                var json = JsonConvert.SerializeObject(new { yolsol = yolsol, yolsag = yolsag, gun = DateTime.Now.ToString("MM.dd.yyyy") });
+                var client = new HttpClient();
+                var content = new StringContent(json, Encoding.UTF8, "application/json");
                 try
                 {
-                    string listeleme = await (await client2.PostAsync(AppSettings.ApiUrl + "saharaporu/yolkaydet", content)).Content.ReadAsStringAsync();
+                    string listeleme = await (await client.PostAsync(AppSettings.ApiUrl + "saharaporu/yolkaydet", content)).Content.ReadAsStringAsync();
                     if (listeleme != "" && ApiServices.isValidJSON(listeleme) == true && JsonConvert.DeserializeObject<saharaporumodelrootobject>(listeleme).status == true)
                     {
                         await Application.Current.MainPage.DisplayAlert("Başarılı", "Yol Kayıt Edilmiştir", "Tamam");
@@ -212,12 +212,12 @@ namespace ERP_app.ViewModels
             bool durum_internet = await NetworkAccessCheck.check();
             if (durum_internet)
             {
-                var client = JsonConvert.SerializeObject(new { tarlayukari = tarlayukari, tarlaasagi = tarlaasagi, asagi_acilmis = asagi_acilmis_entry.Text, yukari_acilmis = yukari_acilmis_entry.Text, gun = DateTime.Now.ToString("MM.dd.yyyy") });
-                var client2 = new HttpClient();
-                var content = new StringContent(client, Encoding.UTF8, "application/json");
+                var json = JsonConvert.SerializeObject(new { tarlayukari = tarlayukari, tarlaasagi = tarlaasagi, asagi_acilmis = asagi_acilmis_entry.Text, yukari_acilmis = yukari_acilmis_entry.Text, gun = DateTime.Now.ToString("MM.dd.yyyy") });
+                var client = new HttpClient();
+                var content = new StringContent(json, Encoding.UTF8, "application/json");
                 try
                 {
-                    string listeleme = await (await client2.PostAsync(AppSettings.ApiUrl + "saharaporu/tarlakaydet", content)).Content.ReadAsStringAsync();
+                    string listeleme = await (await client.PostAsync(AppSettings.ApiUrl + "saharaporu/tarlakaydet", content)).Content.ReadAsStringAsync();
                     if (listeleme != "" && ApiServices.isValidJSON(listeleme) == true && JsonConvert.DeserializeObject<saharaporumodelrootobject>(listeleme).status == true)
                     {
                         await Application.Current.MainPage.DisplayAlert("Başarılı", "Tarla Kayıt Edilmiştir", "Tamam");

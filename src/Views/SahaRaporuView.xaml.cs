@@ -15,10 +15,10 @@ namespace ERP_app.Views {
         }
         
         private void Entry_TextChanged(object sender, TextChangedEventArgs e) {
-            var i = sender as Entry;
-            if (i.Text.Length == 1 && i.Text.Substring(0, 1) != "L")
+            var entry = sender as Entry;
+            if (entry.Text.Length == 1 && entry.Text.Substring(0, 1) != "L")
             {
-                i.Text = "L" + i.Text;
+                entry.Text = "L" + entry.Text;
             }
             
         }
