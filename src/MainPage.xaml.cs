@@ -18,7 +18,7 @@ namespace ERP_app
             NavigationPage.SetHasNavigationBar(this, false);
 
             
-            vm = new ViewModels.MainPageViewModel(this, base.Navigation);
+            vm = new ViewModels.MainPageViewModel(this, Navigation);
             BindingContext = vm;
         }
     }

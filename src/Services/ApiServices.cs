@@ -20,7 +20,7 @@ namespace ERP_app.Services
         public static byte[] ConvertImageToByteArray(string imagePath)
         {
             byte[] byteArray = null;
-            using (BinaryReader image = new BinaryReader((Stream)new FileStream(imagePath, FileMode.Open, FileAccess.Read)))
+            using (BinaryReader image = new BinaryReader(new FileStream(imagePath, FileMode.Open, FileAccess.Read)))
             {
                 byteArray = new byte[image.BaseStream.Length];
                 for (int i = 0; i < image.BaseStream.Length; i++)

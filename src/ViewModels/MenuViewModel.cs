@@ -22,7 +22,6 @@ namespace ERP_app.ViewModels
             kantar_click = new Command(kantar_click_function);
             poz_click = new Command(poz_click_function);
             imalatsirasi_click = new Command(imalatsirasi_click_function);
-            imalatsirasi_click = new Command(imalatsirasi_click_function);
             saharaporu_click = new Command(saharaporu_click_function);
             view = vw;
             _navigation = navigation;
