@@ -7,7 +7,7 @@ namespace ERP_app.Tests
     public class GirisTestleri
     {
         [Fact]
-        public void J1_kullanicilar_listelenir_ve_son_giris_hatirlanir()
+        public void kullanicilar_listelenir_ve_son_giris_hatirlanir()
         {
             using (var o = new Oturum())
             {
@@ -32,7 +32,7 @@ namespace ERP_app.Tests
         }
 
         [Fact]
-        public void J2_personel_olmayan_giris_ve_uyarilari()
+        public void personel_olmayan_giris_ve_uyarilari()
         {
             using (var o = new Oturum())
             {
@@ -57,7 +57,7 @@ namespace ERP_app.Tests
         }
 
         [Fact]
-        public void J3_personel_girisi_ve_yanlis_sifre()
+        public void personel_girisi_ve_yanlis_sifre()
         {
             using (var o = new Oturum())
             {

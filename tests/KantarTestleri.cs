@@ -14,7 +14,7 @@ namespace ERP_app.Tests
         }
 
         [Fact]
-        public void J11_liste_sayfalanir_ve_plakaya_gore_suzulur()
+        public void liste_sayfalanir_ve_plakaya_gore_suzulur()
         {
             using (var o = KantarOturumu())
             {
@@ -41,7 +41,7 @@ namespace ERP_app.Tests
         }
 
         [Fact]
-        public void J12_tarti_kaydedilir_ve_irsaliye_no_bos_gecilemez()
+        public void tarti_kaydedilir_ve_irsaliye_no_bos_gecilemez()
         {
             using (var o = KantarOturumu())
             {

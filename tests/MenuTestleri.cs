@@ -5,7 +5,7 @@ namespace ERP_app.Tests
     public class MenuTestleri
     {
         [Fact]
-        public void J7_kantara_yalnizca_yetkili_girer()
+        public void kantara_yalnizca_yetkili_girer()
         {
             using (var o = new Oturum())
             {
@@ -20,7 +20,7 @@ namespace ERP_app.Tests
         }
 
         [Fact]
-        public void J14_imalat_sirasi_sirayla_ve_uzun_yuklenici_kisaltilmis()
+        public void imalat_sirasi_sirayla_ve_uzun_yuklenici_kisaltilmis()
         {
             using (var o = new Oturum())
             {
@@ -40,7 +40,7 @@ namespace ERP_app.Tests
         }
 
         [Fact]
-        public void J16_geri_dugmesi_acilan_ekrani_kapatir()
+        public void geri_dugmesi_acilan_ekrani_kapatir()
         {
             using (var o = new Oturum())
             {

@@ -14,7 +14,7 @@ namespace ERP_app.Tests
         }
 
         [Fact]
-        public void J4_bilgilerim_kaydi_gosterir()
+        public void bilgilerim_kaydi_gosterir()
         {
             using (var o = PersonelOturumu())
             {
@@ -24,7 +24,7 @@ namespace ERP_app.Tests
         }
 
         [Fact]
-        public void J5_puantaj_secilen_ayin_gunlerini_listeler()
+        public void puantaj_secilen_ayin_gunlerini_listeler()
         {
             using (var o = PersonelOturumu())
             {
@@ -41,7 +41,7 @@ namespace ERP_app.Tests
         }
 
         [Fact]
-        public void J6_mesai_secilen_ayin_mesailerini_ve_toplamini_gosterir()
+        public void mesai_secilen_ayin_mesailerini_ve_toplamini_gosterir()
         {
             using (var o = PersonelOturumu())
             {

@@ -5,7 +5,7 @@ namespace ERP_app.Tests
     public class PozTestleri
     {
         [Fact]
-        public void J13_poz_arama_bilgileri_ve_uretilenleri_gosterir()
+        public void poz_arama_bilgileri_ve_uretilenleri_gosterir()
         {
             using (var o = new Oturum())
             {

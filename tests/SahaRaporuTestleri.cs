@@ -5,7 +5,7 @@ namespace ERP_app.Tests
     public class SahaRaporuTestleri
     {
         [Fact]
-        public void J15_yol_ve_tarla_kaydedilir_ve_yeniden_acilista_gelir()
+        public void yol_ve_tarla_kaydedilir_ve_yeniden_acilista_gelir()
         {
             using (var o = new Oturum())
             {

@@ -16,7 +16,7 @@ namespace ERP_app.Tests
         }
 
         [Fact]
-        public void J8_liste_tum_sayfalari_yeniden_eskiye_gosterir_ve_acar()
+        public void liste_tum_sayfalari_yeniden_eskiye_gosterir_ve_acar()
         {
             using (var o = SevkiyatOturumu())
             {
@@ -44,7 +44,7 @@ namespace ERP_app.Tests
         }
 
         [Fact]
-        public void J9_yeni_sevkiyat_fotografiyla_kaydedilir()
+        public void yeni_sevkiyat_fotografiyla_kaydedilir()
         {
             using (var o = SevkiyatOturumu())
             {
@@ -90,7 +90,7 @@ namespace ERP_app.Tests
         }
 
         [Fact]
-        public void J9_duzenlenen_satir_kaydedilir()
+        public void duzenlenen_satir_kaydedilir()
         {
             using (var o = SevkiyatOturumu())
             {
@@ -114,7 +114,7 @@ namespace ERP_app.Tests
         }
 
         [Fact]
-        public void J10_fotograf_buyuk_acilir_ve_geri_doner()
+        public void fotograf_buyuk_acilir_ve_geri_doner()
         {
             using (var o = SevkiyatOturumu())
             {
